@@ -16,10 +16,10 @@ namespace Jalvavik.Api.Monitoring
         /// <summary>
         /// Monitor information in any specified amount of time (so only once during this time-period will be stored).
         /// </summary>
-        /// <param name="span">time period (in minutes, hours or days)</param>
-        public MonitorEveryAttribute(TimeSpan span)
+        /// <param name="span">time period as "d.hh:mm:ss" (in minutes, hours or days), e.g. "00:05:00"</param>
+        public MonitorEveryAttribute(string span)
         {
-            this._span = span;
+            this._span = TimeSpan.Parse(span, System.Globalization.CultureInfo.InvariantCulture);
         }
         /// <summary>
         /// Monitor information after every number of api calls
