@@ -15,8 +15,8 @@ public class MonitorQueryStringAttribute : ActionFilterAttribute
     {
         QueryString queryString = context.HttpContext.Request.QueryString;
         // Logs and traces both use the "req.query" key, which holds the whole query string.
-        MonitoringLogContext.PushProperties(("req.query", (object) queryString));
-        MonitoringService.Instance.AddTraceTags(("req.query", (object) queryString));
+        MonitoringLogContext.PushProperties(("req.query", queryString));
+        MonitoringService.Instance.AddTraceTags(("req.query", queryString));
 
         base.OnActionExecuting(context);
     }
