@@ -10,7 +10,7 @@ public class ApiMonitoringOtlpSinkOptions : MonitoringOtlpSinkOptions
 {
     public Func<Microsoft.AspNetCore.Http.HttpContext, bool>? FilterRequests { get; set; }
 
-    public ApiMonitoringOtlpSinkOptions() : base()
+    public ApiMonitoringOtlpSinkOptions()
     {
     }
 }
